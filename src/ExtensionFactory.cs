@@ -68,7 +68,6 @@ namespace Ralvelia.XsrScanOps
             {
                 throw new XsrDynamicException("Scan functions must be used with a scan execution environment");
             }
-            ScanXsrExecutionEnvironment scanXsree = (ScanXsrExecutionEnvironment)xsree;
 
             return null;
         }
